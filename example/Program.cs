@@ -3,6 +3,7 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using FantomLib;
 using UnityEngine;
@@ -94,7 +95,17 @@ public static class Program
         var taps = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
             .SelectMany(script => names.Select(n => (script, method: script.GetType().GetMethod(n, Type.EmptyTypes))))
             .Where(tap => tap.method != null).ToList();
-        taps.ForEach(tap => tap.method.Invoke(tap.script, null));
+        foreach (var tap in taps)
+        {
+            try
+            {
+                tap.method.Invoke(tap.script, null);
+            }
+            catch (TargetInvocationException e)
+            {
+                UnityEngine.Debug.LogException(e.InnerException);
+            }
+        }
         return taps.Count == 0 ? "no button calls " + name + "\n" : "";
     }
 

@@ -125,6 +125,7 @@ public class GameTests : IDisposable
         Assert.Equal(0, Get<Animator>("road").speed);
         string screen = Screen;
         Assert.StartsWith("gameOverPanel newBestScore ", screen);
+        Assert.Contains(" homeButton ", screen);
         Assert.Contains("gameOverScore: " + Score + "\n", screen);
         Assert.Equal(Score, PlayerPrefs.GetInt("bestScore"));
     }
