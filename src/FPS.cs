@@ -16,7 +16,6 @@ public class FPS : MonoBehaviour
         deltaTime += (Time.unscaledDeltaTime - deltaTime) * 0.1f;
         float msec = deltaTime * 1000.0f;
         float fps = 1.0f / deltaTime;
-        string text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
-        line.text = text;
+        line.text = string.Format("{0:0.0} ms ({1:0.} fps)", msec, fps);
     }
 }

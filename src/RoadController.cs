@@ -533,8 +533,7 @@ public class RoadController : MonoBehaviour
         finish = true;
         finishLine.SetActive(true);
         finishTitle.gameObject.SetActive(true);
-        Vector2 dest = new Vector3(0, 115);
-        finishTitle.anchoredPosition = dest; 
+        finishTitle.anchoredPosition = new Vector2(0, 115);
         finishTitle.DOAnchorPosY(-50f, 0.5f);
 
         #region ArıvatorKodu
