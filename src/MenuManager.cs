@@ -173,7 +173,7 @@ public class MenuManager : MonoBehaviour {
         mainEngine.Play();
         startAcceleration.Stop();
         idleRaceSound.DOFade(0f, 0.1f).OnComplete(() => idleRaceSound.Stop());
-        menu.gameObject.SetActive(true);
+        menu.SetActive(true);
         if (gameManager.gameOver)
         {
             if (gameManager.newBest)
@@ -451,7 +451,7 @@ public class MenuManager : MonoBehaviour {
     {
         gamePlayScore.DOKill(false);
         gamePlayScore.DOAnchorPosY(-47, 0.2f).OnComplete(() => gamePlayScore.DOAnchorPosY(40, 0.2f).OnComplete(() => {
-            Destroy(GameObject.FindGameObjectWithTag("popScore").gameObject);
+            Destroy(GameObject.FindGameObjectWithTag("popScore"));
             gamePlayPanel.SetActive(false);
         }));
 
@@ -744,7 +744,7 @@ public class MenuManager : MonoBehaviour {
 
     public void SkinButtonClose()
     {
-        menuButtonsPanel.gameObject.SetActive(true);
+        menuButtonsPanel.SetActive(true);
         skinPanelBackButton.DOScale(0.9f, 0.1f);
         uiClick.Play();
         Camera.main.transform.DOMoveX(0, 0.5f);
